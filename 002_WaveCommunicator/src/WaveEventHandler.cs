@@ -1277,7 +1277,7 @@ namespace WaveCommunicator
             var auth = new
             {
                 id = RuleId,
-                disabled = Enabled
+                disabled = !Enabled
             };
 
             var jsonContent = JsonSerializer.Serialize(auth);
