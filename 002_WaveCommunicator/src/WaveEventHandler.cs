@@ -315,7 +315,9 @@ namespace WaveCommunicator
                         onRetryAsync: async (outcome, timespan, retryCount, context) =>
                         {
                             // --- if we got 401, refresh token and retry ---
-                            if (outcome.Result?.StatusCode == System.Net.HttpStatusCode.Unauthorized)
+                            // The sign-in's own 401 means wrong credentials: signing in again from
+                            // there would never end.
+                            if (outcome.Result?.StatusCode == System.Net.HttpStatusCode.Unauthorized && !endPoint.EndsWith("/login/sessions"))
                             {
                                 LogMessage("[DEBUG] Token expired (401), refreshing...");
                                 // In local mode this signs in through GetDataFromApiAsync itself,
@@ -1369,8 +1371,8 @@ namespace WaveCommunicator
                 // A local session token is copied into tokenresponse so both modes share the same
                 // Bearer header path.
                 loginInfo = await GetLogin();
-                tokenresponse.access_token = loginInfo.token;
-                tokenresponse.expires_in = loginInfo.expiresInS;
+                tokenresponse.access_token = loginInfo?.token;
+                tokenresponse.expires_in = loginInfo?.expiresInS ?? 0;
             }
         }
 
