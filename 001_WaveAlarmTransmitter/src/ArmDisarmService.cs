@@ -7,6 +7,8 @@ using Wave_API_Communicator.Models;
 using Microsoft.Extensions.Hosting;
 using Wave_API_Communicator.Models.v4;
 using static SettingsEngine.Settings;
+// Models, HttpEvent and v4 each name an Event; the buttons' generic event is the HttpEvent one.
+using Event = Wave_API_Communicator.Models.HttpEvent.Event;
 
 public class ArmDisarmService : IHostedService
 {

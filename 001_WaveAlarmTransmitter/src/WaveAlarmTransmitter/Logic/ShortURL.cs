@@ -20,7 +20,7 @@ namespace WaveAlarmTransmitter.Logic
             catch (Exception ex)
             {
                 // Failures are logged, not thrown; callers get an empty string instead of a link.
-                ElveVioLogging.Logger.LogMessage("[ERROR] Could not create a temporary link. Error " + ex.Message);
+                ArrivalNetLogging.Logger.LogMessage("[ERROR] Could not create a temporary link. Error " + ex.Message);
             }
             return result;
         }

@@ -56,7 +56,7 @@ namespace WaveAlarmTransmitter.Logic
             catch (Exception ex)
             {
                 // Only a warning is logged; the exception details are not recorded.
-                ElveVioLogging.Logger.LogMessage("[WARNING] Could not create a remote link");
+                ArrivalNetLogging.Logger.LogMessage("[WARNING] Could not create a remote link");
             }
             return string.Empty;
         }

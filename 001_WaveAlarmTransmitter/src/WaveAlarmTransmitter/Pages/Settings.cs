@@ -4,14 +4,8 @@ using Radzen;
 using Radzen.Blazor;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq.Expressions;
-using WaveCommunicator.NextGenerationCommunication;
-using WaveCommunicator.GenericCommunication;
-using WaveCommunicator.NextGenerationCommunication.Enums;
-using WaveCommunicator.NextGenerationCommunication.Response;
 using WaveAlarmTransmitter.Shared;
-using WaveAlarmTransmitter.HelperClasses;
 using static Radzen.ButtonSize;
-using WaveAlarmTransmitter.Helpers;
 
 namespace WaveAlarmTransmitter.Pages
 {

@@ -1,5 +1,5 @@
 using Microsoft.Extensions.Hosting;
-using SettingsEngine.Settings;
+using static SettingsEngine.Settings;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,8 +1,9 @@
-using ElveVioLogging;
+using ArrivalNetLogging;
 using System.Diagnostics;
 using WaveAlarmTransmitter.Data;
 using WaveAlarmTransmitter.Logic;
-using SettingsEngine.Settings;
+using SettingsEngine;
+using static SettingsEngine.Settings;
 using Microsoft.Extensions.Hosting;
 using SIA_Sender;
 using WaveCommunicator;
