@@ -329,3 +329,13 @@ public static class WaveServer
         return found != null && list.Remove(found) ? Results.Ok() : Results.NotFound();
     }
 }
+
+public static class StandInAddress
+{
+    /// <summary>host:port that a started stand-in listens on, also when it was given port 0.</summary>
+    public static string Address(this WebApplication app)
+    {
+        return new Uri(app.Services.GetRequiredService<Microsoft.AspNetCore.Hosting.Server.IServer>()
+            .Features.Get<Microsoft.AspNetCore.Hosting.Server.Features.IServerAddressesFeature>()!.Addresses.First()).Authority;
+    }
+}

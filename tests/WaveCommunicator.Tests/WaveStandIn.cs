@@ -1,7 +1,4 @@
 using Microsoft.AspNetCore.Builder;
-using Microsoft.AspNetCore.Hosting.Server;
-using Microsoft.AspNetCore.Hosting.Server.Features;
-using Microsoft.Extensions.DependencyInjection;
 using Stubs;
 
 namespace WaveCommunicator.Tests
@@ -26,8 +23,7 @@ namespace WaveCommunicator.Tests
         {
             var app = WaveServer.Build(0, Path.Combine(AppContext.BaseDirectory, "wave-seed.json"), apiVersion);
             await app.StartAsync();
-            var url = app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.First();
-            return new WaveStandIn(app, new Uri(url).Authority);
+            return new WaveStandIn(app, app.Address());
         }
 
         public WaveEventHandler Connect(string password = Password, List<string>? log = null)

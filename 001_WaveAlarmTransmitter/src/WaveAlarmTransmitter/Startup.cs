@@ -1,9 +1,12 @@
+using System.Text;
+using System.Text.Json.Nodes;
 using ArrivalNetLogging;
 using Radzen;
 using SettingsEngine;
 using WaveAlarmTransmitter;
 using WaveAlarmTransmitter.Data;
 using WaveAlarmTransmitter.Services;
+using WaveCommunicator.Models;
 
 namespace Wave_Alarm_Transmitter
 {
@@ -27,6 +30,61 @@ namespace Wave_Alarm_Transmitter
             app.UseAntiforgery();
             app.MapStaticAssets();
             app.MapRazorComponents<App>().AddInteractiveServerRenderMode();
+
+            // The receiver: the rules that CreateWave makes on the Wave systems post here, with the
+            // account's Wave user and password.
+            app.MapPost("/api/sia", (HttpRequest request) => ReceiveAlarm(request, "SIA"));
+            app.MapPost("/api/webhook", (HttpRequest request) => ReceiveAlarm(request, "Webhook"));
+            app.MapPost("/api/evalink", (HttpRequest request) => ReceiveAlarm(request, "EvaLinkWebhook"));
+            app.MapPost("/api/control", ReceiveButtonPress);
+        }
+
+        /// <summary>An alarm, e.g. "BA001 {camera-guid}", queued for MainService, which checks the rest.</summary>
+        private static async Task<IResult> ReceiveAlarm(HttpRequest request, string type)
+        {
+            var message = (await new StreamReader(request.Body).ReadToEndAsync()).Trim();
+            Logger.LogMessage($"[DEBUG] {type} alarm received: {message}");
+            MainService.IncomingMessage(new WaveData { Type = type, Message = message, PassWord = BasicAuthPassword(request), AddedDate = DateTime.UtcNow });
+            return Results.Ok();
+        }
+
+        /// <summary>A press of an arm, disarm or override button: {"account": ..., "control": "ARM"}.</summary>
+        private static async Task<IResult> ReceiveButtonPress(HttpRequest request)
+        {
+            JsonNode press = null;
+            try
+            {
+                press = JsonNode.Parse(await new StreamReader(request.Body).ReadToEndAsync());
+            }
+            catch (System.Text.Json.JsonException)
+            {
+            }
+            var accountName = (string)press?["account"] ?? string.Empty;
+            var account = MainService.allSettings.AlarmTransmission.FirstOrDefault(at => at.AccountName == accountName);
+            if (account == null || account.WavePassword != BasicAuthPassword(request))
+            {
+                Logger.LogMessage($"[WARNING] A button press for account '{accountName}' was refused: unknown account or wrong credentials in the Wave rule");
+                return Results.Unauthorized();
+            }
+            return await MainService.ControlWaveRules(accountName, (string)press["control"] ?? string.Empty) ? Results.Ok() : Results.BadRequest();
+        }
+
+        private static string BasicAuthPassword(HttpRequest request)
+        {
+            var header = request.Headers.Authorization.ToString();
+            if (!header.StartsWith("Basic ", StringComparison.OrdinalIgnoreCase))
+            {
+                return string.Empty;
+            }
+            try
+            {
+                var credentials = Encoding.UTF8.GetString(Convert.FromBase64String(header.Substring(6).Trim())).Split(':', 2);
+                return credentials.Length == 2 ? credentials[1] : string.Empty;
+            }
+            catch (FormatException)
+            {
+                return string.Empty;
+            }
         }
     }
 

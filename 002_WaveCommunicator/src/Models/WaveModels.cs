@@ -70,10 +70,23 @@ namespace Wave_API_Communicator.Models
         public List<string>? groupIds { get; set; }
         [JsonIgnore(Condition = JsonIgnoreCondition.WhenWritingNull)]
         public string? userRoleId { get; set; }
+        /// <summary>"temporaryLocal" for a temporary user, whose sign-in ends at temporaryToken.endS.</summary>
+        [JsonIgnore(Condition = JsonIgnoreCondition.WhenWritingNull)]
+        public string? type { get; set; }
+        [JsonIgnore(Condition = JsonIgnoreCondition.WhenWritingNull)]
+        public TemporaryToken? temporaryToken { get; set; }
 
         /// <summary>What the pages' dropdowns show: the full name, else the login name, and the e-mail.</summary>
         [JsonIgnore]
         public string NameEmail => (string.IsNullOrEmpty(fullName) ? name : fullName) + (string.IsNullOrEmpty(email) ? string.Empty : " (" + email + ")");
+    }
+
+    public class TemporaryToken
+    {
+        public long startS { get; set; }
+        public long endS { get; set; }
+        [JsonIgnore(Condition = JsonIgnoreCondition.WhenWritingNull)]
+        public string? token { get; set; }
     }
 
     /// <summary>

@@ -116,8 +116,9 @@ public class MainService : IHostedService
 
                 // The loop drains both queues on one semaphore signal; it uses the
                 // non-short-circuit | so both IsEmpty checks always run. Extra releases left over
-                // from drained items just cause an empty pass later.
-                while (!waveDataQueue.IsEmpty | !genericDataQueue.IsEmpty)
+                // from drained items just cause an empty pass later. A stop ends it even while an
+                // item waits for its retry.
+                while ((!waveDataQueue.IsEmpty | !genericDataQueue.IsEmpty) && !token.IsCancellationRequested)
                 {
                     if (waveDataQueue.TryDequeue(out WaveData waveData))
                     {
@@ -532,7 +533,7 @@ public class MainService : IHostedService
 			var status = await ProcessSIAAlarm(alarmTransmission, waveCamera, waveData, cameraId, message);
             success = status;
 		}
-        else if (waveData.Type.Contains("Webhook") & waveCamera.CameraID.Contains(cameraId) & alarmTransmission.Type == "WebHook")
+        else if (waveData.Type.Contains("Webhook") & waveCamera.CameraID.Contains(cameraId) & (alarmTransmission.Type == "WebHook" | alarmTransmission.Type == "EvalinkWebhook"))
         {
 			cameraPresent = true;
 			bool status = await ProcessWebhookAlarm(alarmTransmission, waveCamera, waveData, cameraId, message);
