@@ -5,7 +5,8 @@
 // of the seed (or --wave-api) decides which path the library takes: "v4", or v2 without it.
 // POST /stub/raise, which the project never calls, plays the server raising an event: a camera's
 // alarm ({"cameraId": ...}) or a soft-trigger button press ({"softTrigger": ..., "cameraId": ...});
-// it runs the HTTP actions of the enabled rules that match and answers which it ran.
+// it runs the HTTP actions of the enabled rules that match and answers which it ran. A temporary
+// user signs in only until its temporaryToken.endS.
 using System.Net;
 using System.Net.Http.Headers;
 using System.Security.Cryptography;
@@ -68,7 +69,8 @@ public static class WaveServer
         rest.MapPost("/login/sessions", (JsonObject body) => Locked(() =>
         {
             var user = List("users").OfType<JsonObject>().FirstOrDefault(u => (string?)u["name"] == (string?)body["username"]
-                && (string?)u["password"] == (string?)body["password"] && (bool?)u["isEnabled"] != false);
+                && (string?)u["password"] == (string?)body["password"] && (bool?)u["isEnabled"] != false
+                && !((long?)u["temporaryToken"]?["endS"] < DateTimeOffset.UtcNow.ToUnixTimeSeconds()));
             if (user == null)
             {
                 return Results.Json(new { error = "401", errorId = "unauthorized", errorString = "Wrong user name or password" }, statusCode: 401);

@@ -1,3 +1,4 @@
+using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Security.Cryptography;
@@ -77,17 +78,28 @@ namespace WaveAlarmTransmitter.Logic
         }
 
         /// <summary>
-        /// Where the buttons post: the control endpoint at this machine's LAN address (the first
-        /// private IPv4 address, else the first IPv4 address of its interfaces) and the web port.
+        /// Where the buttons post: the control endpoint, on the web port, at the address this
+        /// machine reaches the Wave server from; when that can't be told (a cloud system), at its
+        /// LAN address (the first private IPv4 address of its interfaces, else the first IPv4 one).
         /// </summary>
-        public static string ControlEndpoint()
+        public static string ControlEndpoint(WaveEventHandler wave)
         {
-            var addresses = NetworkInterface.GetAllNetworkInterfaces()
-                .Where(i => i.OperationalStatus == OperationalStatus.Up)
-                .SelectMany(i => i.GetIPProperties().UnicastAddresses)
-                .Where(a => a.Address.AddressFamily == AddressFamily.InterNetwork)
-                .Select(a => a.Address.ToString()).ToList();
-            return $"http://{FindLocalIP.GetLocalIPv4Address(addresses)}:{MainService.allSettings.Setting.WebPort}/api/control";
+            string address;
+            try
+            {
+                // A UDP socket sends nothing when it connects; it only picks the route.
+                using var probe = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+                probe.Connect(wave.GetServerIP().Host, wave.GetServerIP().Port);
+                address = ((IPEndPoint)probe.LocalEndPoint!).Address.ToString();
+            }
+            catch (SocketException)
+            {
+                address = FindLocalIP.GetLocalIPv4Address(NetworkInterface.GetAllNetworkInterfaces()
+                    .Where(i => i.OperationalStatus == OperationalStatus.Up)
+                    .SelectMany(i => i.GetIPProperties().UnicastAddresses)
+                    .Select(a => a.Address.ToString()).ToList());
+            }
+            return $"http://{address}:{MainService.allSettings.Setting.WebPort}/api/control";
         }
 
         private static async Task<bool> CreateButton(WaveEventHandler wave, List<WaveDevices> devices, List<string> users, string accountName, string control, string icon, bool disabled, string waveUserName, string wavePassword)
@@ -97,11 +109,11 @@ namespace WaveAlarmTransmitter.Logic
             var deviceIds = devices.Select(d => d.id).ToList();
             if (await IsV4(wave))
             {
-                return await CreateRule(wave, name, disabled, wave.CreateButtonRuleEventv4(name, deviceIds, users ?? new List<string>(), icon), ControlEndpoint(), waveUserName, wavePassword, content);
+                return await CreateRule(wave, name, disabled, wave.CreateButtonRuleEventv4(name, deviceIds, users ?? new List<string>(), icon), ControlEndpoint(wave), waveUserName, wavePassword, content);
             }
             var condition = JsonSerializer.Serialize(new { caption = name, description = icon, inputPortId = Guid.NewGuid().ToString(), metadata = new { instigators = users ?? new List<string>() } });
             return await CreateRule(wave, new Event { eventType = "softwareTriggerEvent", eventResourceIds = deviceIds, eventCondition = condition, disabled = disabled, comment = name },
-                ControlEndpoint(), waveUserName, wavePassword, content);
+                ControlEndpoint(wave), waveUserName, wavePassword, content);
         }
 
         private static async Task<bool> CreateRule(WaveEventHandler wave, string comment, bool disabled, V4.Event waveEvent, string url, string user, string password, string content)
