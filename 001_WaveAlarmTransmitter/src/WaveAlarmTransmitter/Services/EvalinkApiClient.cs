@@ -12,7 +12,7 @@ namespace WaveAlarmTransmitter.Services
 	{
 		private readonly string _apiToken;
 		private readonly HttpClient _httpClient;
-		private readonly string _baseUrl = "https://talos-app.io/api";
+		private readonly string _baseUrl = Environment.GetEnvironmentVariable("EVALINK_API_URL") ?? "https://talos-app.io/api";
 
 		public EvalinkApiClient(string apiToken)
 		{
