@@ -143,8 +143,9 @@ public static class WaveServer
             {
                 return Results.NotFound();
             }
+            var layoutId = layout["id"]!.DeepClone();
             layout.Clear();
-            Merge(layout, body)["id"] = id;
+            Merge(layout, body)["id"] = layoutId;
             return Json(layout);
         }));
         rest.MapPost("/layouts/{id}/items", (string id, JsonObject body) => Locked(() =>
@@ -307,7 +308,8 @@ public static class WaveServer
 
     private static JsonObject Merge(JsonObject target, JsonObject changes)
     {
-        foreach (var (key, value) in changes)
+        // An object keeps its id, whichever form of it the change names.
+        foreach (var (key, value) in changes.Where(c => c.Key != "id"))
         {
             target[key] = value?.DeepClone();
         }

@@ -54,9 +54,7 @@ namespace WaveAlarmTransmitter.Pages
         protected void Icon1MouseEnter(ElementReference args) => Tooltip(args, "The account's name; its Wave rules and buttons are named after it.");
         protected void Icon4MouseEnter(ElementReference args) => Tooltip(args, "The account number at the alarm receiving centre (3 to 16 hex digits).");
         protected void Icon0MouseEnter(ElementReference args) => Tooltip(args, "The receiver's AES key, 32, 48 or 64 hex digits; empty sends unencrypted.");
-        protected void Icon5MouseEnter(ElementReference args) => Tooltip(args, "The Wave user group of the temporary users that alarm links sign in as.");
-        protected void Icon6MouseEnter(ElementReference args) => Tooltip(args, "Hours an alarm link and its temporary user stay valid.");
-        protected void Icon7MouseEnter(ElementReference args) => Tooltip(args, "The Wave user that the rules sign in with; its password must match the rules'.");
+        protected void Icon7MouseEnter(ElementReference args) => Icon3MouseEnter(args);
     }
 
     /// <summary>Webhook accounts: the webhook URL template and the poll URL.</summary>
@@ -89,9 +87,6 @@ namespace WaveAlarmTransmitter.Pages
         protected void Icon0MouseEnter(ElementReference args) => Tooltip(args, "The account's name; its Wave rules and buttons are named after it.");
         protected void Icon1MouseEnter(ElementReference args) => Tooltip(args, "The URL an alarm is posted to; $cameraID, $externalLink, $logicalID and $cameraName are filled in.");
         protected void Icon4MouseEnter(ElementReference args) => Tooltip(args, "The URL posted to every polling time, to show the link is alive.");
-        protected void Icon5MouseEnter(ElementReference args) => Tooltip(args, "The Wave user group of the temporary users that alarm links sign in as.");
-        protected void Icon6MouseEnter(ElementReference args) => Tooltip(args, "Hours an alarm link and its temporary user stay valid.");
-        protected void Icon3MouseEnter(ElementReference args) => Tooltip(args, "The Wave user that the rules sign in with; its password must match the rules'.");
     }
 
     /// <summary>Evalink accounts: the Evalink webhook code; the Wave system is named directly.</summary>
@@ -123,6 +118,5 @@ namespace WaveAlarmTransmitter.Pages
 
         protected void Icon0MouseEnter(ElementReference args) => Tooltip(args, "The account's name; its Wave rules are named after it.");
         protected void Icon1MouseEnter(ElementReference args) => Tooltip(args, "The code of the Evalink webhook integration that alarms are posted to.");
-        protected void Icon3MouseEnter(ElementReference args) => Tooltip(args, "The Wave user that the rules sign in with; its password must match the rules'.");
     }
 }

@@ -202,23 +202,11 @@ namespace WaveAlarmTransmitter.Pages
         protected void Dropdown5Change(object args) { }
         protected void Checkbox0Change(bool value) => checkboxShortLink = value;
 
-        protected void BtnCreateNewAccountClick()
+        /// <summary>New: empty fields, the account name editable.</summary>
+        protected async Task BtnCreateNewAccountClick()
         {
             dropdownAccount = null;
-            isNewAccount = true;
-            txbAccountNumberReadonly = false;
-            var blank = new AlarmTransmission();
-            txbAccountNameValue = txbAccountNumberValue = string.Empty;
-            dropdownLinkTypeValue = null;
-            checkboxShortLink = false;
-            numericPollingTimeValue = 0;
-            linkExpiration = 1;
-            WeekdayDisarmTime = WeekdayArmTime = WeekendDisarmTime = WeekendArmTime = blank.WeekdayArmTime;
-            weekdaysDisarm = weekendsDisarm = false;
-            weekendOverrideDays = new();
-            CameraBind = new();
-            UserBind = new();
-            ReadFields(blank);
+            await LoadAccount();
         }
 
         protected async Task BtnDeleteAccountClick()
@@ -336,5 +324,8 @@ namespace WaveAlarmTransmitter.Pages
 
         protected void BtnCreateNewAccountMouseEnter(ElementReference args) => Tooltip(args, btnNewVisible ? "A new account of this page's type" : "No free licence for a new account");
         protected void Icon2MouseEnter(ElementReference args) => Tooltip(args, "Minutes between the supervision messages to the receiver; 0 sends none.");
+        protected void Icon3MouseEnter(ElementReference args) => Tooltip(args, "The Wave user that the rules sign in with; its password must match the rules'.");
+        protected void Icon5MouseEnter(ElementReference args) => Tooltip(args, "The Wave user group of the temporary users that alarm links sign in as.");
+        protected void Icon6MouseEnter(ElementReference args) => Tooltip(args, "Hours an alarm link and its temporary user stay valid.");
     }
 }
