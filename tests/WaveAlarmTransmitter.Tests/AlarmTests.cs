@@ -106,6 +106,31 @@ namespace WaveAlarmTransmitter.Tests
         }
     }
 
+    public class WaveRecordTests
+    {
+        [Fact]
+        public async Task BookmarkSaysWhatWasSentAndTheTemporaryLinkSignsInAsANewUser()
+        {
+            await using var wave = WaveServer.Build(0, Path.Combine(AppContext.BaseDirectory, "wave-seed.json"));
+            await wave.StartAsync();
+            using var handler = new WaveCommunicator.WaveEventHandler(wave.Address(), "admin", "StandIn-Pass1");
+            var account = new Settings.AlarmTransmission { AccountName = "North", WaveSystemID = wave.Address(), UserGroup = "{f1000000-0000-4000-8000-000000000002}", LinkExpiration = 2 };
+            var alarmTime = DateTime.UtcNow;
+            await CreateWave.Bookmark(new[] { "BA001", "{c1000000-0000-4000-8000-000000000001}" }, "[WARNING] no ACK", alarmTime, handler, "c1000000-0000-4000-8000-000000000001", account, 2);
+            var bookmark = Assert.Single(await handler.GetBookmarksAsync(0));
+            Assert.Equal(("Alarm BA001 failed", "North: [WARNING] no ACK (retries: 2)"), (bookmark.name, bookmark.description));
+            Assert.Equal(DateCalculations.Epoch(alarmTime) - 5000, bookmark.startTimeMs);
+
+            var link = await CreateWave.CreateTemporaryWaveLink(handler, account, "c0ffee00-1234-4cde-8f00-0123456789ab", "c1000000-0000-4000-8000-000000000001");
+            Assert.StartsWith("https://c0ffee00-1234-4cde-8f00-0123456789ab.relay.vmsproxy.com/media/c1000000-0000-4000-8000-000000000001.webm?pos=", link);
+            var user = Assert.Single((await handler.GetUsersAsync(false))!, u => u.type == "temporaryLocal");
+            Assert.Equal(new[] { account.UserGroup }, user.groupIds);
+            Assert.InRange(user.temporaryToken!.endS - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), 7190, 7200);
+            var auth = Uri.UnescapeDataString(link.Substring(link.IndexOf("&auth=") + 6));
+            Assert.StartsWith(user.name + ":", Encoding.UTF8.GetString(Convert.FromBase64String(auth)));
+        }
+    }
+
     [Collection("MainService")]
     public class ReceiverTests
     {
