@@ -101,6 +101,49 @@ namespace WaveAlarmTransmitter.Tests
             Assert.Contains("new web port is used after a restart", page.Markup);
         }
 
+        private static Settings.Setting SaveOnSettingsPage(string password = null)
+        {
+            using var context = TestSettings.Context();
+            var page = context.Render<Pages.Settings>();
+            if (password != null)
+            {
+                page.Find("input[name=Password1]").Change(password);
+            }
+            page.FindAll("button").Single(b => b.TextContent.Contains("Save")).Click();
+            return new Settings(Startup.applicationName, false).GetAllSettings(false).Setting;
+        }
+
+        [Fact]
+        public async Task UpgradedHashStaysAHashAfterALoginAndASave()
+        {
+            var settings = TestSettings.Fresh();
+            using (var context = TestSettings.Context())
+            {
+                var page = context.Render<Pages.Settings>();
+                page.Find("input[name=Password1]").Change("NewPass1!");
+                page.FindAll("button").Single(b => b.TextContent.Contains("Upgrade")).Click();
+            }
+            using var login = TestSettings.Context(loggedIn: false);
+            var (layout, _, state) = RenderLogin(login);
+            await layout.InvokeAsync(() => layout.Instance.LoginEvent(new LoginArgs { Username = "admin", Password = "NewPass1!" }));
+            Assert.True(state.IsLoggedIn);
+
+            var stored = SaveOnSettingsPage();
+            Assert.True(settings.VerifyHash(stored.LoginPassword, "NewPass1!"));
+        }
+
+        [Fact]
+        public async Task AnEmptyPasswordSavedOnTheSettingsPageLetsAdminAdminLogIn()
+        {
+            TestSettings.Fresh();
+            Assert.Equal("", SaveOnSettingsPage("").LoginPassword);
+            using var login = TestSettings.Context(loggedIn: false);
+            var (layout, _, state) = RenderLogin(login);
+            Assert.Contains("Login is not secure", layout.Markup);
+            await layout.InvokeAsync(() => layout.Instance.LoginEvent(new LoginArgs { Username = "admin", Password = "admin" }));
+            Assert.True(state.IsLoggedIn);
+        }
+
         [Fact]
         public void SettingsFileRoundTripsAndACorruptOneIsRefused()
         {

@@ -95,9 +95,13 @@ namespace SettingsEngine
             return $"{HashPrefix}${Convert.ToBase64String(salt)}${Convert.ToBase64String(hash)}";
         }
 
-        /// <summary>True when hashedPassword is a hash made by CreateHash from password.</summary>
+        /// <summary>True when hashedPassword is a hash made by CreateHash from password, or is empty (the default password, admin) and password is admin.</summary>
         public bool VerifyHash(string hashedPassword, string password)
         {
+            if (string.IsNullOrEmpty(hashedPassword))
+            {
+                return password == "admin";
+            }
             var parts = (hashedPassword ?? string.Empty).Split('$');
             if (parts.Length != 3 || parts[0] != HashPrefix || password == null)
             {

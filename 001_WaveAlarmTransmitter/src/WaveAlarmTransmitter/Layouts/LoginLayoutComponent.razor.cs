@@ -19,7 +19,10 @@ namespace WaveAlarmTransmitter.Layouts
                 if ((string)args.Username == "admin")
                 {
                     loginState.SetLogin(true, args.Username, args.Password);
-                    MainService.allSettings.Setting.LoginPassword = (string)args.Password;
+                    if (!MainService.VerifyHash(MainService.allSettings.Setting.LoginPassword, (string)args.Password))
+                    {
+                        MainService.allSettings.Setting.LoginPassword = (string)args.Password;
+                    }
                     if (MainService.allSettings.AlarmTransmission.Count == 0)
                     {
                         NavManager.NavigateTo("/settings", false, false);
