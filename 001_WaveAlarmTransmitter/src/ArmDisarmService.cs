@@ -86,7 +86,15 @@ public class ArmDisarmService : IHostedService
 
             if (handleCondition)
             {
-                await HandleAlarmActions(alarmTransmission, now, isWeekend);
+                // A failing account is logged and skipped, so the others and the next minutes still run.
+                try
+                {
+                    await HandleAlarmActions(alarmTransmission, now, isWeekend);
+                }
+                catch (Exception e)
+                {
+                    Logger.LogMessage($"[ERROR] Arming or disarming account {alarmTransmission.AccountName} failed: {e.Message}");
+                }
             }
         }
     }

@@ -171,6 +171,11 @@ namespace WaveAlarmTransmitter.Tests
                 && Logged("CameraID from incoming message is not in any transmission setting")
                 && Logged("Wrong credentials is used in the Wave alarm rule"));
 
+            // A first token too short for the account number throws while sending: the alarm is kept for a retry.
+            var shortToken = new WaveCommunicator.Models.WaveData { Type = "SIA", Message = "BA01 {d0000000-0000-4000-8000-00000000000a}", PassWord = "StandIn-Pass1", AddedDate = DateTime.UtcNow };
+            MainService.IncomingMessage(shortToken);
+            await WaitFor(() => shortToken.SendRetries == 1 && shortToken.AddedDate > DateTime.UtcNow);
+
             // Now a camera of the Wave system: one server in use, and no licence.
             MainService.allSettings.AlarmTransmission[0].WaveCameraList.Add(new Settings.WaveCamera { CameraID = Gate });
             await MainService.SaveSettings();

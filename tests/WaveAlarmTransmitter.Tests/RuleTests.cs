@@ -150,6 +150,13 @@ namespace WaveAlarmTransmitter.Tests
         {
             await using var wave = await StartWave("v4");
             TestSettings.Fresh();
+            // An account whose host was typed with a space fails alone; the next one still disarms.
+            var typo = Account(wave);
+            typo.AccountName = "Typo";
+            typo.WaveSystemID = "wave server";
+            typo.WeekendDisarm = true;
+            typo.WeekendDays.Add(new DateTime(2026, 12, 24).ToShortDateString());
+            MainService.allSettings.AlarmTransmission.Add(typo);
             var account = Account(wave);
             account.AccountName = "Holiday";
             account.WeekdayDisarm = false;
@@ -160,6 +167,7 @@ namespace WaveAlarmTransmitter.Tests
             Assert.DoesNotContain(Logger.GetLogEvents().Take(5), e => e.LogText == "[INFO] Disarming account Holiday");
             await Schedule(new ArmDisarmService(), new DateTime(2026, 12, 24, 8, 0, 0));
             Assert.Contains(Logger.GetLogEvents().Take(5), e => e.LogText == "[INFO] Disarming account Holiday");
+            Assert.Contains(Logger.GetLogEvents(), e => e.LogText.StartsWith("[ERROR] Arming or disarming account Typo failed"));
         }
 
         [Fact]

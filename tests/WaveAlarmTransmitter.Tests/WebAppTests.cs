@@ -31,6 +31,23 @@ namespace WaveAlarmTransmitter.Tests
             Assert.Contains("creating a new settings file", File.ReadAllText(Path.Combine(folder, "log.txt")));
         }
 
+        [Fact]
+        public async Task AppGoesOnWhenAnAccountsWaveHostCannotBeParsed()
+        {
+            var settings = TestSettings.Fresh();
+            var all = settings.GetAllSettings(false);
+            all.AlarmTransmission.Add(new Settings.AlarmTransmission { Type = "SIA", AccountName = "Typo", WaveSystemID = "wave server", WaveUser = "admin", WavePassword = "secret" });
+            settings.SaveSettings(all);
+            await using var app = new WebApplicationFactory<Wave_Alarm_Transmitter.Program>();
+            var client = app.CreateClient();
+            for (var waited = 0; waited < 100 && !Logger.GetLogEvents().Any(e => e.LogText.StartsWith("[WARNING] Could not count the Wave servers in use")); waited++)
+            {
+                await Task.Delay(100);
+            }
+            Assert.Contains(Logger.GetLogEvents(), e => e.LogText.StartsWith("[WARNING] Could not count the Wave servers in use"));
+            Assert.Contains("Radzen.Blazor.js", await client.GetStringAsync("/login"));
+        }
+
         private static (IRenderedComponent<LoginLayout> layout, NavigationManager nav, Data.LoginState state) RenderLogin(BunitContext context)
         {
             var layout = context.Render<LoginLayout>();
@@ -49,6 +66,10 @@ namespace WaveAlarmTransmitter.Tests
             Assert.Equal(("Wrong password", false), (layout.Instance.passwordStatus, state.IsLoggedIn));
             await layout.InvokeAsync(() => layout.Instance.LoginEvent(new LoginArgs { Username = "root", Password = "admin" }));
             Assert.Equal(("Wrong username", false), (layout.Instance.passwordStatus, state.IsLoggedIn));
+            // No stored password: the default admin is the only one, an empty password is wrong.
+            MainService.allSettings.Setting.LoginPassword = string.Empty;
+            await layout.InvokeAsync(() => layout.Instance.LoginEvent(new LoginArgs { Username = "admin", Password = string.Empty }));
+            Assert.Equal(("Wrong password", false), (layout.Instance.passwordStatus, state.IsLoggedIn));
 
             await layout.InvokeAsync(() => layout.Instance.LoginEvent(new LoginArgs { Username = "admin", Password = "admin" }));
             Assert.True(state.IsLoggedIn);
@@ -60,6 +81,9 @@ namespace WaveAlarmTransmitter.Tests
             using var second = TestSettings.Context(loggedIn: false);
             var (again, nav2, state2) = RenderLogin(second);
             Assert.DoesNotContain("Login is not secure", again.Markup);
+            var storedHash = MainService.allSettings.Setting.LoginPassword;
+            await again.InvokeAsync(() => again.Instance.LoginEvent(new LoginArgs { Username = "admin", Password = storedHash }));
+            Assert.Equal(("Wrong password", false), (again.Instance.passwordStatus, state2.IsLoggedIn));
             await again.InvokeAsync(() => again.Instance.LoginEvent(new LoginArgs { Username = "admin", Password = "N3w-Secret" }));
             Assert.True(state2.IsLoggedIn);
             Assert.EndsWith("/sia-settings", nav2.Uri);

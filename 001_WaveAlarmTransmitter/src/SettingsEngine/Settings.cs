@@ -18,7 +18,7 @@ namespace SettingsEngine
         /// program does not hold.
         /// </summary>
         private const string LicenseServerPublicKey = "MFkwEwYHKoZIzj0CAQYIKoZIzj0DAQcDQgAEYCcwroWGEPe/Cs6GCNJcr2xR8CjcQpxN/viS6tOfeL9Pw1Dg2bUi9qSMKGX7y9ANwdPUnqrEHJn2teendhO7JQ==";
-        private const string HashPrefix = "PBKDF2";
+        public const string HashPrefix = "PBKDF2";
         private static readonly JsonSerializerOptions JsonOptions = new() { WriteIndented = true };
         private readonly string settingsFile;
         private readonly object fileLock = new();

@@ -1,6 +1,7 @@
 using Microsoft.AspNetCore.Components;
 using Radzen;
 using Radzen.Blazor;
+using SettingsEngine;
 using WaveAlarmTransmitter.Data;
 using WaveAlarmTransmitter.Services;
 
@@ -14,7 +15,11 @@ namespace WaveAlarmTransmitter.Layouts
 
         public async Task LoginEvent(dynamic args)
         {
-            if (MainService.allSettings.Setting.LoginPassword == (string)args.Password || MainService.VerifyHash(MainService.allSettings.Setting.LoginPassword, (string)args.Password))
+            // Only a plain stored password is compared as typed; a stored hash and an empty password
+            // (the default, admin) are checked by VerifyHash alone.
+            string storedPassword = MainService.allSettings.Setting.LoginPassword;
+            bool plainMatch = !string.IsNullOrEmpty(storedPassword) && !storedPassword.StartsWith(Settings.HashPrefix + "$") && storedPassword == (string)args.Password;
+            if (plainMatch || MainService.VerifyHash(MainService.allSettings.Setting.LoginPassword, (string)args.Password))
             {
                 if ((string)args.Username == "admin")
                 {

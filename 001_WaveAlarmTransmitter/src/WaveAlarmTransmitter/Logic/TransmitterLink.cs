@@ -19,9 +19,9 @@ namespace WaveAlarmTransmitter.Logic
                         break;
                     case "Remote camera":
                         DateTime now = DateTime.Now;
-                        // Starts playback 7 seconds before now, so the footage opens just before
-                        // the alarm; preAlarmSeconds is not used here.
-                        now = now.AddSeconds(-7);
+                        // Starts playback preAlarmSeconds before now, so the footage opens just
+                        // before the alarm.
+                        now = now.AddSeconds(-preAlarmSeconds);
                         // The start position goes out as an epoch value computed from UTC, while
                         // "added" below uses local time.
                         string startPos = DateCalculations.Epoch(now.ToUniversalTime()).ToString();

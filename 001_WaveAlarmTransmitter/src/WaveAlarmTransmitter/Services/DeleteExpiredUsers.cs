@@ -1,3 +1,4 @@
+using ArrivalNetLogging;
 using Microsoft.Extensions.Hosting;
 using static SettingsEngine.Settings;
 using System;
@@ -74,14 +75,15 @@ namespace WaveAlarmTransmitter.Services
 
 				if (!token.IsCancellationRequested)
 				{
-					// Any failure in one run is swallowed so the weekly loop keeps going; the next
+					// Any failure in one run is logged so the weekly loop keeps going; the next
 					// attempt is a week later.
 					try
 					{
 						await DeleteUsers();
 					}
-					catch
+					catch (Exception e)
 					{
+						Logger.LogMessage($"[ERROR] Deleting expired users failed: {e.Message}");
 					}
 				}
 			}
@@ -90,11 +92,18 @@ namespace WaveAlarmTransmitter.Services
 		private async Task DeleteUsers()
 		{
 			// One connection is opened per transmission entry in the shared settings; an exception
-			// in one entry ends the whole run for the rest.
+			// in one entry is logged and the run goes on with the rest.
 			foreach (var alarmTransmitter in MainService.allSettings.AlarmTransmission)
 			{
-				using WaveEventHandler waveEventHandler = new WaveEventHandler(alarmTransmitter.WaveSystemID, alarmTransmitter.WaveUser, alarmTransmitter.WavePassword, 10, "nxvms.com");
-				await CreateWave.DeleteExpiredTemporaryUsers(waveEventHandler);
+				try
+				{
+					using WaveEventHandler waveEventHandler = new WaveEventHandler(alarmTransmitter.WaveSystemID, alarmTransmitter.WaveUser, alarmTransmitter.WavePassword, 10, "nxvms.com");
+					await CreateWave.DeleteExpiredTemporaryUsers(waveEventHandler);
+				}
+				catch (Exception e)
+				{
+					Logger.LogMessage($"[ERROR] Deleting expired users of account {alarmTransmitter.AccountName} failed: {e.Message}");
+				}
 			}
 		}
 	}

@@ -86,8 +86,15 @@ public class MainService : IHostedService
 
     private async void GetLicenseInfo()
     {
-        var _count = await GetNumberOfWaveServersAsync();
-        countServers = _count;
+        try
+        {
+            var _count = await GetNumberOfWaveServersAsync();
+            countServers = _count;
+        }
+        catch (Exception e)
+        {
+            Logger.LogMessage($"[WARNING] Could not count the Wave servers in use: {e.Message}");
+        }
     }
 
     private static async Task<int> InitializingPolling()
@@ -127,18 +134,27 @@ public class MainService : IHostedService
                         // AddedDate doubles as a "not before" time: a retried item carries a time
                         // one minute ahead, and until it passes the item is dequeued and requeued
                         // without sending.
-                        if (waveData.AddedDate < DateTime.UtcNow)
+                        bool due = waveData.AddedDate < DateTime.UtcNow;
+                        if (due)
                         {
-                            bool status = await ProcessMessage(waveData);
-                            successfullTransmit = status;
+                            // A send that throws counts as a failed send, so the item is retried.
+                            try
+                            {
+                                bool status = await ProcessMessage(waveData);
+                                successfullTransmit = status;
+                            }
+                            catch (Exception e)
+                            {
+                                Logger.LogMessage("[ERROR] Exception: " + e.Message);
+                            }
                         }
 
                         // At most 3 retries: after a failed send the item gets a new due time and
                         // SendRetries goes up by one; an item still waiting for its due time is
-                        // requeued unchanged. Once SendRetries reaches 3 a failed item is dropped.
-                        if (!successfullTransmit && waveData.SendRetries < 3)
+                        // requeued unchanged. Once SendRetries reaches 3 the next failed send drops it.
+                        if (!successfullTransmit && (waveData.SendRetries < 3 || !due))
                         {
-                            if (waveData.AddedDate < DateTime.UtcNow)
+                            if (due)
                             {
                                 waveData.AddedDate = DateTime.UtcNow.AddMinutes(1);
                                 waveData.SendRetries++;
@@ -338,16 +354,17 @@ public class MainService : IHostedService
     {
         var cancellationTokenSource = new CancellationTokenSource();
         pollingCancellationTokens.Add(cancellationTokenSource);
-        // The lambda reads webhookPolling[0] when the task runs, so it depends on no other insert
-        // at index 0 happening in between; SetupPollingAsync sleeps 100 ms after each start.
-        _ = Task.Run(async () => { try { await webhookPolling[0].StartPolling(alarmTransmission, cancellationTokenSource); } catch (Exception ex) { Logger.LogMessage($"[DEBUG] Failed to initialize polling {ex}"); } });
+        // The handler is taken before the task starts, so a later insert at index 0 can't swap it.
+        var handler = webhookPolling[0];
+        _ = Task.Run(async () => { try { await handler.StartPolling(alarmTransmission, cancellationTokenSource); } catch (Exception ex) { Logger.LogMessage($"[DEBUG] Failed to initialize polling {ex}"); } });
     }
 
     static async Task StartSIAPollingTask(AlarmTransmission alarmTransmission)
     {
         var cancellationTokenSource = new CancellationTokenSource();
         pollingCancellationTokens.Add(cancellationTokenSource);
-        _ = Task.Run(async () => { try { await SIAPollingHandler[0].StartPolling(alarmTransmission, cancellationTokenSource); } catch (Exception ex) { Logger.LogMessage($"[DEBUG] Failed to initialize polling {ex}"); } });
+        var handler = SIAPollingHandler[0];
+        _ = Task.Run(async () => { try { await handler.StartPolling(alarmTransmission, cancellationTokenSource); } catch (Exception ex) { Logger.LogMessage($"[DEBUG] Failed to initialize polling {ex}"); } });
     }
    
     private static async Task<bool> ProcessSIAAlarm(AlarmTransmission alarmTransmission, WaveCamera waveCamera, WaveData waveData, string cameraId, string[] message) 
@@ -381,7 +398,7 @@ public class MainService : IHostedService
 
         // The account is "N" plus the last five characters of the first token, upper-cased; for
         // "ab12345" this gives "N12345". A token shorter than five characters makes Substring
-        // throw, which ProcessQueue logs as an error, dropping the item.
+        // throw, which ProcessQueue logs as an error and retries like a failed send.
         string account = "N" + message[0].Substring(message[0].Length - 5).ToUpper(); //This is adapted to siaNextgen standard
         string DatasetMessage = account + "][V" + link;
 
@@ -502,18 +519,18 @@ public class MainService : IHostedService
         if (waveData.Type == "EvaLinkWebhook")
         {
             string encodeURI = System.Web.HttpUtility.UrlEncode(link);
-            // The link is URL-encoded, but the camera name is inserted as is.
-            url = @$"https://talos.evalink.io/api/webhook-integration/incoming/{alarmTransmission.AccountNumber}?header=attachment.url:{encodeURI}&header=attachment.message:{waveData.CameraName}";
+            // The link and the camera name are URL-encoded.
+            url = @$"https://talos.evalink.io/api/webhook-integration/incoming/{alarmTransmission.AccountNumber}?header=attachment.url:{encodeURI}&header=attachment.message:{System.Web.HttpUtility.UrlEncode(waveData.CameraName)}";
         }
         if (waveData.Type == "Webhook")
         {
-            // PrimaryIP holds a URL template; each $ placeholder is replaced literally, and link
-            // and name are not encoded here.
+            // PrimaryIP holds a URL template; each $ placeholder is replaced, with link and name
+            // escaped so that their &, # or ? can't break the URL.
             url = alarmTransmission.PrimaryIP;
             url = url.Replace("$cameraID", waveData.CameraID);
-            url = url.Replace("$externalLink", link);
+            url = url.Replace("$externalLink", Uri.EscapeDataString(link ?? string.Empty));
             url = url.Replace("$logicalID", logicalID);
-            url = url.Replace("$cameraName", waveData.CameraName);
+            url = url.Replace("$cameraName", Uri.EscapeDataString(waveData.CameraName ?? string.Empty));
         }
         return url;
     }
