@@ -133,7 +133,10 @@ public static class WaveServer
         rest.MapDelete("/users/{id}", (string id) => Locked(() => Remove(List("users"), id)));
         rest.MapGet("/userGroups", () => Locked(() => Json(List("userGroups"))));
         rest.MapGet("/userRoles", () => Locked(() => Json(List("userGroups"))));
-        rest.MapPatch("/userGroups/{id}", (string id, JsonObject body) => Locked(() => Find(List("userGroups"), id) is JsonObject g ? Json(Merge(g, body)) : Results.NotFound()));
+        // A server before v4 keeps its groups under userRoles, a v4 one under userGroups.
+        IResult PatchGroup(bool served, string id, JsonObject body) => Locked(() => served && Find(List("userGroups"), id) is JsonObject g ? Json(Merge(g, body)) : Results.NotFound());
+        rest.MapPatch("/userGroups/{id}", (string v, string id, JsonObject body) => PatchGroup(v == "v4", id, body));
+        rest.MapPatch("/userRoles/{id}", (string v, string id, JsonObject body) => PatchGroup(v != "v4", id, body));
 
         rest.MapGet("/layouts", () => Locked(() => Json(List("layouts"))));
         rest.MapGet("/layouts/{id}", (string id) => Locked(() => Find(List("layouts"), id) is JsonObject l ? Json(l) : Results.NotFound()));

@@ -329,18 +329,22 @@ namespace WaveCommunicator
                             
                             // Fallback applies only to cloud connections, and only after a
                             // transport exception or a 5xx result. A 401, or a timeout with no
-                            // response, does not trigger it. The base address changes only when it
-                            // is not already the generic relay host.
+                            // response, does not trigger it. The best host, which each attempt
+                            // builds its request from, changes only when it is not already the
+                            // generic relay host.
                             if (isCloudConnection && (outcome.Exception is HttpRequestException || (outcome.Result != null && (int)outcome.Result.StatusCode >= 500)))
                                 {
                                     // On cloud connections computerName was replaced by the GUID
                                     // text in the constructor, so this recovers the same GUID.
                                     var mainGuid = Wave_API_Communicator.Logic.GuidFunctions.ExtractGuid(this.computerName);
                                     var genericRelayHost = $"{mainGuid}.relay.vmsproxy.com";
-                                    if (this.client.BaseAddress?.Host != genericRelayHost)
+                                    lock (_hostLock)
                                     {
-                                        LogMessage("[DEBUG] Request failed (" + (outcome.Exception?.Message ?? outcome.Result.StatusCode.ToString()) + "). Falling back to generic relay: " + genericRelayHost);
-                                        this.client.BaseAddress = new Uri("https://" + genericRelayHost + "/");
+                                        if (_currentBestHost != genericRelayHost)
+                                        {
+                                            LogMessage("[DEBUG] Request failed (" + (outcome.Exception?.Message ?? outcome.Result.StatusCode.ToString()) + "). Falling back to generic relay: " + genericRelayHost);
+                                            _currentBestHost = genericRelayHost;
+                                        }
                                     }
                                 }
                                         
@@ -350,6 +354,8 @@ namespace WaveCommunicator
                                 LogMessage($"[DEBUG] Retry {retryCount} due to exception: {outcome.Exception.Message}");
                             else if (outcome.Result != null)
                                 LogMessage($"[DEBUG] Retry {retryCount} due to {(int)outcome.Result.StatusCode} {outcome.Result.ReasonPhrase}");
+                            // The response of a retried attempt is discarded: release its connection.
+                            outcome.Result?.Dispose();
                                     
                             await Task.CompletedTask;
                         });
@@ -362,7 +368,7 @@ namespace WaveCommunicator
 
             try
             {
-                var response = await combinedPolicy.ExecuteAsync(async () =>
+                using var response = await combinedPolicy.ExecuteAsync(async () =>
                 {
                     // read once (thread-safe) — don't mutate currently-running item
                     string? seedHost;
@@ -376,7 +382,7 @@ namespace WaveCommunicator
                     var requestUriForThisAttempt = new Uri(new Uri("https://" + seedHost), endPoint);
 
                     // create a new request message for this attempt
-                    var req = new HttpRequestMessage(method, requestUriForThisAttempt);
+                    using var req = new HttpRequestMessage(method, requestUriForThisAttempt);
                     if (!string.IsNullOrEmpty(tokenresponse.access_token))
                     {
                         req.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", tokenresponse.access_token);
@@ -736,7 +742,7 @@ namespace WaveCommunicator
 
             // A separate client because the endpoint lives on this.domain, not on the server base
             // address.
-            var cloudClient = new HttpClient(handler);
+            using var cloudClient = new HttpClient(handler);
             cloudClient.DefaultRequestHeaders.Authorization =
                 new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", tokenresponse.access_token);
 
@@ -1124,7 +1130,7 @@ namespace WaveCommunicator
 
         private async Task<TokenResponse?> GetWaveCloudToken(string systemID)
         {
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var endPoint = "https://" + this.domain + "/cdb/oauth2/token";
 
             var formParameters = new Dictionary<string, string>
@@ -1240,9 +1246,10 @@ namespace WaveCommunicator
 
         public async Task<bool> SaveDeviceToRoleAsync(string RoleID, List<string> DeviceID)
         {
-            var endpoint = "rest/" + await GetApiVersion() + "/userGroups/" + RoleID;
-            // Only accessibleResources is set, and PATCH sends nothing else. The path is
-            // userGroups whatever the API version.
+            // On v2 the groups are userRoles, as in GetRolesAsync.
+            var apiVersion = await GetApiVersion();
+            var endpoint = "rest/" + apiVersion + (apiVersion == "v2" ? "/userRoles/" : "/userGroups/") + RoleID;
+            // Only accessibleResources is set, and PATCH sends nothing else.
             Roles role = new Roles() { accessibleResources = DeviceID };
             var jsonContent = JsonSerializer.Serialize(role);
             var response = await GetDataFromApiAsync(endpoint, HttpMethod.Patch, jsonContent);

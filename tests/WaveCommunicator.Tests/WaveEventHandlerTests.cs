@@ -100,6 +100,12 @@ namespace WaveCommunicator.Tests
             Assert.Equal("v2", await v2.GetApiVersion());
             var roles = (await v2.GetRolesAsync())!.Select(r => r.name).ToList();
             Assert.Equal(DefaultRoles.Get().Select(r => r.name).Concat(new[] { "Alarm Centre", "Guards" }), roles);
+
+            // Device access is saved on the role, under userRoles on v2.
+            var centre = (await v2.GetRolesAsync())!.Single(r => r.name == "Alarm Centre");
+            Assert.True(await v2.SaveDeviceToRoleAsync(centre.id!, new List<string> { BackDoor }));
+            Assert.Equal(new[] { BackDoor }, (await v2.GetRolesAsync())!.Single(r => r.name == "Alarm Centre").accessibleResources);
+            Assert.True(await wave.SaveDeviceToRoleAsync(centre.id!, new List<string>()));
         }
 
         [Fact]
