@@ -1,5 +1,5 @@
 // Example of the Wave client library: connects to a Wave server and prints what it reads.
-// Usage: dotnet run --project 002_WaveCommunicator/example -- <host[:port]> <user> <password>
+// Usage: dotnet run --project WaveCommunicator/example -- <host[:port]> <user> <password>
 using WaveCommunicator;
 
 if (args.Length < 3)
