@@ -74,7 +74,7 @@ namespace WaveCommunicator
                 var sslOptions = new SslClientAuthenticationOptions
                 {
                     EnabledSslProtocols = System.Security.Authentication.SslProtocols.Tls12,
-                    RemoteCertificateValidationCallback = Wave_API_Communicator.Logic.ServerCertificate.Validate
+                    RemoteCertificateValidationCallback = ServerCertificate.Validate
                 };
 
                 // Automatic redirects must stay on for relay redirect detection in
@@ -123,7 +123,7 @@ namespace WaveCommunicator
                     {
                         client.BaseAddress = new Uri("https://" + this.computerName);
                     }
-                    _originalRelayHost = $"{client.BaseAddress.Host.ToString()}:{client.BaseAddress.Port}";
+                    _originalRelayHost = $"{client.BaseAddress.Host}:{client.BaseAddress.Port}";
                     _currentBestHost = _originalRelayHost;
                 }
             }
@@ -140,7 +140,7 @@ namespace WaveCommunicator
         /// </summary>
         public static Wave_API_Communicator.Models.LayoutItem.Item AddLayoutLogic(Wave_API_Communicator.Models.Layouts.Layout layout, Wave_API_Communicator.Models.LayoutItem.Item item, InsertPosition position)
         {
-            Wave_API_Communicator.Logic.Optimize.Normalize(layout);
+            Optimize.Normalize(layout);
             if (layout.items.Count == 0)
             {
                 position = InsertPosition.First;
@@ -235,7 +235,7 @@ namespace WaveCommunicator
                     {
                         this.apiVersion = systemInfo.restApiVersions.max;
                     }
-                    else if (systemInfo?.protoVersion.ToString().Substring(0, 2) == "51")
+                    else if (systemInfo.protoVersion.ToString().Substring(0, 2) == "51")
                     {
                         this.apiVersion = "v2";
                     }
@@ -286,7 +286,7 @@ namespace WaveCommunicator
 
             // Captured before any retry fallback, so every result reports the host the call
             // started with.
-            var ServerAddress = this.client.BaseAddress?.Host.ToString();
+            var ServerAddress = this.client.BaseAddress?.Host;
 
             var timeoutPolicy = Polly.Policy.TimeoutAsync<HttpResponseMessage>(TimeSpan.FromSeconds(timeoutInSeconds));
 
@@ -336,7 +336,7 @@ namespace WaveCommunicator
                                 {
                                     // On cloud connections computerName was replaced by the GUID
                                     // text in the constructor, so this recovers the same GUID.
-                                    var mainGuid = Wave_API_Communicator.Logic.GuidFunctions.ExtractGuid(this.computerName);
+                                    var mainGuid = GuidFunctions.ExtractGuid(this.computerName);
                                     var genericRelayHost = $"{mainGuid}.relay.vmsproxy.com";
                                     lock (_hostLock)
                                     {
@@ -431,14 +431,12 @@ namespace WaveCommunicator
                 // carrying that code. A null response leaves StatusCode null.
                 if (response != null && response.IsSuccessStatusCode)
                 {
-                    await response.Content.ReadAsStringAsync();
-                    ApiResult result = new ApiResult
+                    return new ApiResult
                     {
                         Success = true,
                         Content = await response.Content.ReadAsStringAsync(),
                         ServerAddress = ServerAddress
                     };
-                    return result;
                 }
 
                 // If response is null or not success
@@ -446,7 +444,7 @@ namespace WaveCommunicator
                 {
                     Success = false,
                     ErrorMessage = "Error: " + response?.ReasonPhrase + " - from " + endPoint,
-                    StatusCode = response?.StatusCode != null ? (int?)response?.StatusCode : null,
+                    StatusCode = (int?)response?.StatusCode,
                     ServerAddress = ServerAddress
                 };
             }
@@ -559,18 +557,11 @@ namespace WaveCommunicator
         /// <returns></returns>
         public async Task<string> CreateRulev4Async(Wave_API_Communicator.Models.v4.Rule rule)
         {
-            try
-            {                               
-                var jsonContent = JsonSerializer.Serialize(rule);
-                var endPoint = "rest/" + await GetApiVersion() + "/events/rules";
-                var response = await GetDataFromApiAsync(endPoint, HttpMethod.Post, jsonContent);
-                var responseRule = JsonHelper.DeserializeJson<Wave_API_Communicator.Models.v4.Rule>(GetApiResult(response));
-                return responseRule.id;
-            }
-            catch (Exception)
-            {
-                throw;
-            }            
+            var jsonContent = JsonSerializer.Serialize(rule);
+            var endPoint = "rest/" + await GetApiVersion() + "/events/rules";
+            var response = await GetDataFromApiAsync(endPoint, HttpMethod.Post, jsonContent);
+            var responseRule = JsonHelper.DeserializeJson<Wave_API_Communicator.Models.v4.Rule>(GetApiResult(response));
+            return responseRule.id;
         }
 
         /// <summary>
@@ -687,7 +678,7 @@ namespace WaveCommunicator
         {
             var systemInfo = await GetSystemInfoAsync();
             var serverinfo = await GetServerInfoAsync();
-            var waveServerIP = $"{Wave_API_Communicator.Logic.FindLocalIP.GetLocalIPv4Address(serverinfo.remoteAddresses)}:{serverinfo.port}";
+            var waveServerIP = $"{FindLocalIP.GetLocalIPv4Address(serverinfo.remoteAddresses)}:{serverinfo.port}";
             var cloudID = systemInfo.cloudId;
 
             // Starts playback 5 s before now. Date2Unix already returns milliseconds: timestamp
@@ -698,7 +689,7 @@ namespace WaveCommunicator
             // digest value from the nonce instead.
             var auth_basic = Convert.ToBase64String(Encoding.UTF8.GetBytes(this.userName + ":" + this.password));
             var nonce = JsonHelper.DeserializeJson<Wave_API_Communicator.Models.NonceRealm>(GetApiResult(await GetDataFromApiAsync(this.nonceURL, HttpMethod.Get, "")));
-            var auth = Wave_API_Communicator.Logic.Digest.Calculate(nonce, this.userName, this.password, "");
+            var auth = Digest.Calculate(nonce, this.userName, this.password, "");
             // linkType is compared exactly, including case. Any other value returns an empty
             // string.
             if (linkType == "Local camera")
@@ -732,7 +723,7 @@ namespace WaveCommunicator
             var sslOptions = new SslClientAuthenticationOptions
             {
                 EnabledSslProtocols = System.Security.Authentication.SslProtocols.Tls12,
-                RemoteCertificateValidationCallback = Wave_API_Communicator.Logic.ServerCertificate.Validate
+                RemoteCertificateValidationCallback = ServerCertificate.Validate
             };
 
             var handler = new SocketsHttpHandler
@@ -768,11 +759,11 @@ namespace WaveCommunicator
                         var retryUri = httpresponse.RequestMessage?.RequestUri;
                         if (retryUri != null)
                         {
-                            using (var httpresponse2 = await cloudClient.GetAsync(retryUri, cancellationToken.Token))
+                            using (var retryResponse = await cloudClient.GetAsync(retryUri, cancellationToken.Token))
                             {
-                                if (httpresponse2.IsSuccessStatusCode)
+                                if (retryResponse.IsSuccessStatusCode)
                                 {
-                                    systems = System.Text.Json.JsonSerializer.Deserialize<List<Wave_API_Communicator.Models.CloudSystem.CloudServer>>(await httpresponse2.Content.ReadAsStringAsync(), JSONoptions);
+                                    systems = System.Text.Json.JsonSerializer.Deserialize<List<Wave_API_Communicator.Models.CloudSystem.CloudServer>>(await retryResponse.Content.ReadAsStringAsync(), JSONoptions);
                                 }
                             }
                         }
@@ -849,17 +840,17 @@ namespace WaveCommunicator
             if (!string.IsNullOrEmpty(serverID))
             {
 
-                var waveDevices2 = new List<WaveDevices>();
+                var serverDevices = new List<WaveDevices>();
                 foreach (var device in waveDevices)
                 {
                     // Braces are stripped on both sides, so "{id}" and "id" match.
                     if (Clean.Brackets(device.belongsToServer) == Clean.Brackets(serverID))
                     {
-                        waveDevices2.Add(device);
+                        serverDevices.Add(device);
                     }
                 }
                 waveDevices.Clear();
-                waveDevices.AddRange(waveDevices2);
+                waveDevices.AddRange(serverDevices);
             }
 
 
@@ -981,7 +972,7 @@ namespace WaveCommunicator
         {
             long StartTimeMs = Date2Unix(StartTime);
             // Braces are removed from the device ID, and chunks are ordered by start time.
-            var endpoint = string.Format("/rest/{0}/devices/{1}/footage?startTimeMs={2}&_orderBy=startTimeMs", await GetApiVersion(), Wave_API_Communicator.Logic.Clean.Brackets(DeviceID), StartTimeMs);
+            var endpoint = string.Format("/rest/{0}/devices/{1}/footage?startTimeMs={2}&_orderBy=startTimeMs", await GetApiVersion(), Clean.Brackets(DeviceID), StartTimeMs);
             var response = await GetDataFromApiAsync(endpoint, HttpMethod.Get, "");
             return JsonHelper.DeserializeJson<List<Recordingchunks>>(GetApiResult(response));
 
@@ -1259,7 +1250,7 @@ namespace WaveCommunicator
         public async Task<bool> SetRuleAsync(bool Disabled, string RuleId)
         {
             RuleId = Clean.Brackets(RuleId);
-            var jsonDisabled = new { id = RuleId, disabled = Convert.ToBoolean(Disabled) };
+            var jsonDisabled = new { id = RuleId, disabled = Disabled };
             var jsonContent = JsonSerializer.Serialize(jsonDisabled);
             var endpoint = "ec2/saveEventRule";
             var response = await GetDataFromApiAsync(endpoint, HttpMethod.Post, jsonContent);
@@ -1283,13 +1274,13 @@ namespace WaveCommunicator
         {
             RuleId = Clean.Brackets(RuleId);
 
-            var auth = new
+            var jsonDisabled = new
             {
                 id = RuleId,
                 disabled = !Enabled
             };
 
-            var jsonContent = JsonSerializer.Serialize(auth);
+            var jsonContent = JsonSerializer.Serialize(jsonDisabled);
             var endpoint = "/rest/" + await GetApiVersion() + "/events/rules/" + RuleId;
             var response = await GetDataFromApiAsync(endpoint, HttpMethod.Patch, jsonContent);
             return response.Success;
@@ -1329,10 +1320,9 @@ namespace WaveCommunicator
 
         private long Date2Unix(DateTime vdate)
         {
-            // The epoch has DateTimeKind.Unspecified and subtraction ignores Kind, so the result
-            // is true epoch milliseconds only for UTC input. Fractions of a millisecond are
-            // truncated.
-            return (long)(vdate - new DateTime(1970, 1, 1)).TotalMilliseconds;
+            // Subtraction ignores Kind, so the result is true epoch milliseconds only for UTC
+            // input. Fractions of a millisecond are truncated.
+            return (long)(vdate - DateTime.UnixEpoch).TotalMilliseconds;
         }
 
 

@@ -91,7 +91,7 @@ namespace WaveAlarmTransmitter.Services
 					deviceId,
 					alarmCode,
 					alarmValue,
-					alarmTimestamp = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds,
+					alarmTimestamp = (long)(DateTime.UtcNow - DateTime.UnixEpoch).TotalMilliseconds,
 					alarmZone,
 					alarmZoneName,
 					partition,
