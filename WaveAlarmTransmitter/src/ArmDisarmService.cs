@@ -187,26 +187,26 @@ public class ArmDisarmService : IHostedService
 
         // Every matching rule is switched and true is always returned, so a missing rule is not
         // reported to the caller.
-        foreach (FullEvent eventr in fullEvents)
+        foreach (FullEvent fullEvent in fullEvents)
         {
-            if (eventr.Event.comment == comment)
+            if (fullEvent.Event.comment == comment)
             {
-                await waveEventHandler.SetRuleAsync(disable, eventr.Event.id);
+                await waveEventHandler.SetRuleAsync(disable, fullEvent.Event.id);
             }
         }
         return true;
     }
 
-    private static async Task<bool> DisableEnableRulev4(WaveEventHandler waveEventHandler, string comment, bool enable, List<Rule> fullEvents)
+    private static async Task<bool> DisableEnableRulev4(WaveEventHandler waveEventHandler, string comment, bool enable, List<Rule> rules)
     {
 
         // Every rule whose comment matches is switched, so duplicates all change together; if none
         // matches, nothing is sent and true is still returned.
-        foreach (Rule eventr in fullEvents)
+        foreach (Rule rule in rules)
         {
-            if (eventr.comment == comment)
+            if (rule.comment == comment)
             {
-                await waveEventHandler.SetRule_v4Async(enable, eventr.id);
+                await waveEventHandler.SetRule_v4Async(enable, rule.id);
             }
         }
         return true;

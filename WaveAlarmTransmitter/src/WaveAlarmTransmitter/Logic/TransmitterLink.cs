@@ -53,7 +53,7 @@ namespace WaveAlarmTransmitter.Logic
                         }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Only a warning is logged; the exception details are not recorded.
                 ArrivalNetLogging.Logger.LogMessage("[WARNING] Could not create a remote link");

@@ -879,10 +879,7 @@ namespace WaveAlarmTransmitter.Pages
           // from 18:00 and armed again at 07:00. Nothing here requires start to be before end, so
           // a window crossing midnight is entered as is.
           schedules.AddComponentParameter(600, "Name", "DatepickerBlockAlarmsweekdayStart");
-          // Value is cast to object because the date picker's Value parameter is object-typed.
-          // Without the cast the DateTime would still be boxed, but the explicit type keeps the
-          // parameter type consistent across renders.
-          schedules.AddComponentParameter(601, "Value", (object)WeekdayDisarmTime);
+          schedules.AddComponentParameter(601, "Value", WeekdayDisarmTime);
           schedules.AddComponentParameter(602, "ValueChanged", EventCallback.Factory.Create<DateTime>(this, value => WeekdayDisarmTime = value));
           schedules.AddComponentParameter(603, "ValueExpression", (Expression<Func<DateTime>>)(() => WeekdayDisarmTime));
           schedules.CloseComponent();
@@ -898,7 +895,7 @@ namespace WaveAlarmTransmitter.Pages
           schedules.AddComponentParameter(612, "Style", "width: 228px");
           schedules.AddComponentParameter(613, "TimeOnly", true);
           schedules.AddComponentParameter(614, "Name", "DatepickerBlockAlarmsWeekdayStop");
-          schedules.AddComponentParameter(615, "Value", (object)WeekdayArmTime);
+          schedules.AddComponentParameter(615, "Value", WeekdayArmTime);
           schedules.AddComponentParameter(616, "ValueChanged", EventCallback.Factory.Create<DateTime>(this, value => WeekdayArmTime = value));
           schedules.AddComponentParameter(617, "ValueExpression", (Expression<Func<DateTime>>)(() => WeekdayArmTime));
           schedules.CloseComponent();
@@ -935,7 +932,7 @@ namespace WaveAlarmTransmitter.Pages
           schedules.AddComponentParameter(640, "Style", "width: 228px");
           schedules.AddComponentParameter(641, "TimeOnly", true);
           schedules.AddComponentParameter(642, "Name", "DatepickerBlockAlarmsWeekendStart");
-          schedules.AddComponentParameter(643, "Value", (object)WeekendDisarmTime);
+          schedules.AddComponentParameter(643, "Value", WeekendDisarmTime);
           schedules.AddComponentParameter(644, "ValueChanged", EventCallback.Factory.Create<DateTime>(this, value => WeekendDisarmTime = value));
           schedules.AddComponentParameter(645, "ValueExpression", (Expression<Func<DateTime>>)(() => WeekendDisarmTime));
           schedules.CloseComponent();
@@ -951,7 +948,7 @@ namespace WaveAlarmTransmitter.Pages
           schedules.AddComponentParameter(654, "Style", "width: 228px");
           schedules.AddComponentParameter(655, "TimeOnly", true);
           schedules.AddComponentParameter(656, "Name", "DatepickerBlockalarmsWeekendStop");
-          schedules.AddComponentParameter(657, "Value", (object)WeekendArmTime);
+          schedules.AddComponentParameter(657, "Value", WeekendArmTime);
           schedules.AddComponentParameter(658, "ValueChanged", EventCallback.Factory.Create<DateTime>(this, value => WeekendArmTime = value));
           schedules.AddComponentParameter(659, "ValueExpression", (Expression<Func<DateTime>>)(() => WeekendArmTime));
           schedules.CloseComponent();
@@ -987,7 +984,7 @@ namespace WaveAlarmTransmitter.Pages
           schedules.AddComponentParameter(679, "DateFormat", "yyyy-MM-dd");
           schedules.AddComponentParameter(680, "Style", "margin-left: ; width: 470px");
           schedules.AddComponentParameter(681, "Name", "DatepickerAdditionalweekendDays");
-          schedules.AddComponentParameter(682, "Value", (object)WeekendOverrideDay);
+          schedules.AddComponentParameter(682, "Value", WeekendOverrideDay);
           schedules.AddComponentParameter(683, "ValueChanged", EventCallback.Factory.Create<DateTime>(this, value => WeekendOverrideDay = value));
           schedules.AddComponentParameter(684, "ValueExpression", (Expression<Func<DateTime>>)(() => WeekendOverrideDay));
           schedules.CloseComponent();

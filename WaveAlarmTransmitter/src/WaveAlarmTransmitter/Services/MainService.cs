@@ -28,7 +28,7 @@ public class MainService : IHostedService
 
     private readonly CancellationTokenSource processQueueToken = new();
     private static List<SIAHandler> SIAPollingHandler = new();
-    private static SIAHandler siaCalc = new();
+    private static SIAHandler siaSender = new();
     static List<WebhookPolling> webhookPolling = new();
     static List<CancellationTokenSource> pollingCancellationTokens = new List<CancellationTokenSource>();
     static ConcurrentQueue<WaveData> waveDataQueue = new();
@@ -140,8 +140,7 @@ public class MainService : IHostedService
                             // A send that throws counts as a failed send, so the item is retried.
                             try
                             {
-                                bool status = await ProcessMessage(waveData);
-                                successfullTransmit = status;
+                                successfullTransmit = await ProcessMessage(waveData);
                             }
                             catch (Exception e)
                             {
@@ -167,13 +166,12 @@ public class MainService : IHostedService
                     if (!genericDataQueue.IsEmpty && genericDataQueue.TryDequeue(out GenericData genericData)) //Keep genericData in an own queue until tested properly
                     {
                         Logger.LogMessage("[DEBUG] Processing generic data");
-                        bool status = await ProcessMessage(genericData);
+                        await ProcessMessage(genericData);
                     }
 
                     // Blocks the pool thread for one second per pass, so a waiting retry item is
                     // polled about once a second rather than in a tight loop.
                     Thread.Sleep(1000);
-                    waveData = null;
                 }
             }
             catch (OperationCanceledException)
@@ -191,19 +189,17 @@ public class MainService : IHostedService
     //Function to add eventData to the queue
     public static void IncomingMessage(Object eventargs)
     {
-        string datatype = eventargs.GetType().Name.ToString();
+        string datatype = eventargs.GetType().Name;
 
         if (datatype == "WaveData")
         {
-            WaveData waveData = new WaveData();
-            waveData = (WaveData)eventargs;
+            WaveData waveData = (WaveData)eventargs;
             waveDataQueue.Enqueue(waveData); // Add to the queue
         }
 
         if (datatype == "GenericData")
         {
-            GenericData genericData = new GenericData();
-            genericData = (GenericData)eventargs;
+            GenericData genericData = (GenericData)eventargs;
             genericDataQueue.Enqueue(genericData); // Add to the queue
         }
         queueSemaphore.Release(); // Signal the processing task
@@ -212,7 +208,7 @@ public class MainService : IHostedService
     private static async Task<bool> ProcessMessage(Object eventargs)
     {
         bool success = false;
-        string datatype = eventargs.GetType().Name.ToString();
+        string datatype = eventargs.GetType().Name;
 
         // When more servers are in use than licensed, every alarm returns false, so WaveData items
         // are retried up to 3 times and then dropped.
@@ -270,7 +266,6 @@ public class MainService : IHostedService
         }
         
         //Loop through all transmission settings and send depending of the type of them.
-        DateTime timestamp = DateTime.UtcNow;
         bool cameraPresent = false;
         foreach (var alarmTransmission in allSettings.AlarmTransmission)
         {
@@ -297,8 +292,7 @@ public class MainService : IHostedService
 
     private static async Task<bool> ProcessGenericData(Object eventargs) //Keep genericData in an own queue until tested properly
 	{
-        var genericData = new GenericData();
-        genericData = (GenericData)eventargs;
+        var genericData = (GenericData)eventargs;
         // A control message rather than an alarm: it cancels all polling tasks and starts polling
         // again from the current allSettings, so settings changes take effect without a process
         // restart.
@@ -402,7 +396,7 @@ public class MainService : IHostedService
         string account = "N" + message[0].Substring(message[0].Length - 5).ToUpper(); //This is adapted to siaNextgen standard
         string DatasetMessage = account + "][V" + link;
 
-        var response = await siaCalc.Sendmessage(alarmTransmission, DatasetMessage, waveData.CameraName);
+        var response = await siaSender.Sendmessage(alarmTransmission, DatasetMessage, waveData.CameraName);
 
         // The sender's reply text is classified by the words it contains; WARNING is checked
         // first, so a reply with both counts as a failure. Either way a bookmark is written before
@@ -538,7 +532,6 @@ public class MainService : IHostedService
     //Function is used to processAlarmtypes independently to increment waveData queue correct. 
     private static async Task<(bool success, bool cameraPresent)> ProcessAlarmType(WaveData waveData, WaveCamera waveCamera, AlarmTransmission alarmTransmission, string cameraId, string[] message)
 	{
-        DateTime timestamp = DateTime.UtcNow;
         bool success = false;
 		bool cameraPresent = false;
 
@@ -547,14 +540,12 @@ public class MainService : IHostedService
         if (waveData.Type == "SIA" & waveCamera.CameraID.Contains(cameraId) & alarmTransmission.Type == "SIA")
         {
 			cameraPresent = true;
-			var status = await ProcessSIAAlarm(alarmTransmission, waveCamera, waveData, cameraId, message);
-            success = status;
+			success = await ProcessSIAAlarm(alarmTransmission, waveCamera, waveData, cameraId, message);
 		}
         else if (waveData.Type.Contains("Webhook") & waveCamera.CameraID.Contains(cameraId) & (alarmTransmission.Type == "WebHook" | alarmTransmission.Type == "EvalinkWebhook"))
         {
 			cameraPresent = true;
-			bool status = await ProcessWebhookAlarm(alarmTransmission, waveCamera, waveData, cameraId, message);
-            success = status;
+			success = await ProcessWebhookAlarm(alarmTransmission, waveCamera, waveData, cameraId, message);
 		}
         return (success, cameraPresent);
     }
@@ -682,23 +673,23 @@ public class MainService : IHostedService
 
     public static async Task<List<SystemInfo>> GetWaveServersInfo(WaveEventHandler waveCommunicator)
     {
-        var serveList = await waveCommunicator.GetAllServersInfoAsync();
+        var serverList = await waveCommunicator.GetAllServersInfoAsync();
 
-        return serveList ?? new List<SystemInfo>();
+        return serverList ?? new List<SystemInfo>();
     }
 
     public static async Task<List<Roles>> GetWaveUserGroups(WaveEventHandler waveCommunicator)
     {
-        var serveList = await waveCommunicator.GetRolesAsync();
+        var userGroups = await waveCommunicator.GetRolesAsync();
 
-        return serveList ?? new List<Roles>();
+        return userGroups ?? new List<Roles>();
     }
 
     public static async Task<List<Users>> GetWaveUsers(WaveEventHandler waveCommunicator, bool sortByName)
     {
-        var serveList = await waveCommunicator.GetUsersAsync(sortByName);
+        var users = await waveCommunicator.GetUsersAsync(sortByName);
 
-        return serveList ?? new List<Users>();
+        return users ?? new List<Users>();
     }
 
     public static async Task<(string dropdownAccount, string oldID, List<string> cameraIDList, List<WaveDevices>)> GetCamerasAndServers(WaveEventHandler waveCommunicator, string dropdownAccount, string ServerBind, List<string> CameraBind)
@@ -712,8 +703,8 @@ public class MainService : IHostedService
         {
             foreach (var waveCamera in at.WaveCameraList)
             {
-                var correctUser = allWaveDevices.Where(device => device.id.Contains(waveCamera.CameraID));
-                foreach (var item in correctUser)
+                var matchingDevices = allWaveDevices.Where(device => device.id.Contains(waveCamera.CameraID));
+                foreach (var item in matchingDevices)
                 {
                     // Records the first server that differs from ServerBind. Note the tuple order:
                     // this value is returned in the dropdownAccount slot and ServerBind in oldID.
@@ -877,11 +868,11 @@ public class MainService : IHostedService
     /// <summary>
     /// Verify hash value from settings file with newly hashed variable to check if the owner of the hashed value knows the unhashed value, without exposing unhashed value
     /// </summary>
-    /// <param name="hashedPAssword"></param>
+    /// <param name="hashedPassword"></param>
     /// <param name="password"></param>
     /// <returns></returns>
-    public static bool VerifyHash(string hashedPAssword, string password)
+    public static bool VerifyHash(string hashedPassword, string password)
     {
-        return settings.VerifyHash(hashedPAssword, password);
+        return settings.VerifyHash(hashedPassword, password);
     }
 }
